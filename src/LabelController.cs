@@ -51,3 +51,5 @@ public class LabelController : MonoBehaviour {
         }
     }
 }
+
+public enum LabelType { CurrentLevel, NextLevel, PlayerName, PlayerScore, levelLabel_win, levelLabel_lose }

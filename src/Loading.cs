@@ -45,6 +45,7 @@ public class Loading : MonoBehaviour
             targetColor = colors[index];
             nextColorChange = Time.time + colorChangeSpeed;
         }
+        BG.color = targetColor;
 
         // After forceCloseTime scene 1 is loaded whatever the load phases report; once past, this
         // runs every frame.

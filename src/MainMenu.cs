@@ -92,7 +92,7 @@ public class MainMenu : MonoBehaviour
             
             if (settingHolder.activeInHierarchy)
             {
-                settingHolder.SetActive(false);
+                Setting.instance.OnExitSetting();
                GameManager. instance.GameResume();
             }
             else
@@ -138,9 +138,24 @@ public class MainMenu : MonoBehaviour
     }
     public void NextBall()
     {
+        ShowBall(currentBall + 1);
     }
     public void PreviusBall()
     {
+        ShowBall(currentBall - 1);
+    }
+    private void ShowBall(int index)
+    {
+        currentBall = (index + ballsList.Length) % ballsList.Length;
+        for (int i = 0; i < ballsList.Length; i++)
+        {
+            ballsList[i].SetActive(i == currentBall);
+            ballsList2[i].SetActive(i == currentBall);
+        }
+        int level = DataBase.LoadDataBase.GetBallStatus(currentBall);
+        ballsLock.SetActive(level > DataBase.LoadDataBase.Level);
+        lockLevel.text = level.ToString();
+        startGameButton.interactable = level <= DataBase.LoadDataBase.Level;
     }
     public void GamePlayStart()
     {

@@ -38,3 +38,5 @@ public class MaterialPicker : MonoBehaviour {
     }
 
 }
+
+public enum MaterialType { Default }

@@ -96,14 +96,13 @@ public class PlayerController : MonoBehaviour {
             p.xMultiplier = TouchInPut.instance.direction.x *-1;
             p.yMultiplier =Mathf.Abs( TouchInPut.instance.direction.x)*-0.5f;
             // Two-second grace period: the ball blinks every 0.2 seconds until backToNormalTime.
-            // startNoHitTime is never cleared, so after that it keeps switching off unhittable and
-            // showing the renderer on every frame.
             if (startNoHitTime)
             {
                 if (backToNormalTime < Time.time)
                 {
                     PlayerHitController.instance.SetPlayerUnHitable(false);
                     renderer.enabled = true;
+                    startNoHitTime = false;
                 }
                 else
                 {

@@ -55,6 +55,8 @@ public class SoundSFX : MonoBehaviour
 
     public void SweetBreak()
     {
+        AC.clip = SFXSweets[Random.Range(0, SFXSweets.Length)];
+        AC.Play();
     }
     public void BreakWallMidle()
     {
