@@ -117,9 +117,9 @@ public abstract class GameTest : IDisposable
     /// <summary>
     /// Steers each wall's own colour under the ball until the run ends or the time is up.
     /// </summary>
-    protected void Autopilot(float seconds)
+    protected void Autopilot(float seconds, float untilZ = float.MaxValue)
     {
-        for (int frames = 0; frames < seconds * 60 && GameManager.instance.touchState; frames += 3)
+        for (int frames = 0; frames < seconds * 60 && GameManager.instance.touchState && BallZ < untilZ; frames += 3)
         {
             GameObject piece = NextPiece(true);
             if (piece != null)

@@ -102,6 +102,32 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void GiftsOnLaterLevelsGiveTheirPowerUp()
+    {
+        StartRun(30);
+        Items gift = Find<Items>();
+        Autopilot(10, gift.transform.position.z + 0.2f);
+        Assert.False(gift.holder.activeSelf);
+        Assert.Equal(Items.ItemType.noCollusion, gift.type);
+        Renderer ball = PlayerHitController.instance.renderer;
+        int blinks = 0;
+        for (int i = 0; i < 30; i++)
+        {
+            bool shown = ball.enabled;
+            Host.Frames(1);
+            blinks += shown == ball.enabled ? 0 : 1;
+        }
+        Assert.InRange(blinks, 2, 3);
+        SteerTo(NextPiece(false));
+        Run("wait 1.5");
+        Assert.False(Panel("chance").activeSelf);
+        Run("wait 3");
+        Assert.True(ball.enabled);
+        Crash();
+        Assert.True(Panel("chance").activeSelf);
+    }
+
+    [Fact]
     public void WinningSavesTheLevelAndBuildsTheNext()
     {
         StartRun();
@@ -141,5 +167,214 @@ public class JobTests : GameTest
         Run("click LevelTestScript.GameOver", "wait 0.1");
         Assert.True(Panel("menu").activeSelf);
         Assert.Equal(40, LoadDataBase.Level);
+    }
+
+    [Fact]
+    public void HeartsAreUsedCountedDownAndOpenTheShopWhenGone()
+    {
+        ToGame();
+        Assert.Equal("3", HeartsController.instance.remainedHearts.text);
+        Run("click HeartsController.UseHeart", "wait 0.1");
+        Assert.Equal("2", HeartsController.instance.remainedHearts.text);
+        Assert.StartsWith("01 : 59 : ", HeartsController.instance.remainedTime.text);
+        Assert.InRange(HeartsController.instance.fill.fillAmount, 0f, 0.02f);
+        Run("click HeartsController.UseHeart", "click HeartsController.UseHeart");
+        Assert.Equal("0", HeartsController.instance.remainedHearts.text);
+        Assert.False(Panel("shop").activeSelf);
+        Run("click HeartsController.UseHeart");
+        Assert.True(Panel("shop").activeSelf);
+    }
+
+    [Fact]
+    public void PurchasesAreDeclinedUnlessTheStorePays()
+    {
+        ToGame();
+        Run("click ShopController.ShowShop");
+        Assert.True(Panel("shop").activeSelf);
+        Run("click InAppManager.BuyProductID noAds");
+        Assert.True(Panel("shopError").activeSelf);
+        Assert.False(LoadDataBase.Ads);
+        Run("click InAppManager.RestorePurchases");
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", Log);
+        UnityPurchasing.TestPays = true;
+        Run("click InAppManager.BuyProductID noAds", "click InAppManager.BuyProductID pack_1");
+        Assert.True(LoadDataBase.Ads);
+        Assert.False(Find<InAppManager>().adsRemoveHolder.activeSelf);
+        Assert.Equal(5, LoadDataBase.GetHeartsLevel());
+        Assert.True(Find<InAppManager>().Pack_2_holder.activeSelf);
+        Assert.False(Find<InAppManager>().Pack_1_holder.activeSelf);
+    }
+
+    [Fact]
+    public void AdsAreShownUntilRemoved()
+    {
+        StartRun(40);
+        Assert.Contains("RequestBanner", Log);
+        Crash();
+        Run("click GameLoseChance.NoThanks");
+        Assert.Contains("interstitial shown", Log);
+        Assert.True(AdsController.instance.IsRewardedAdsReady());
+        Run("click AdsController.setUnityDefault");
+        Assert.False(AdsController.instance.IsRewardedAdsReady());
+        Run("click AdsController.setAdmobDefault");
+        Assert.True(AdsController.instance.IsRewardedAdsReady());
+        UnityPurchasing.TestPays = true;
+        Run("click InAppManager.BuyProductID noAds");
+        int shown = Log.Split("interstitial shown").Length;
+        int banners = Log.Split("RequestBanner").Length;
+        Run("click AdsController.RequestBanner", "click AdsController.RequestInterstitial false");
+        Assert.Equal(shown, Log.Split("interstitial shown").Length);
+        Assert.Equal(banners, Log.Split("RequestBanner").Length);
+    }
+
+    [Fact]
+    public void SettingsPauseTheRunAndSaveTheirChoices()
+    {
+        StartRun();
+        Run("key Escape");
+        Assert.True(Panel("settings").activeSelf);
+        float z = BallZ;
+        Run("set Setting.rotationSpeedSlider 3", "click Setting.MusicOnOff", "click Setting.SFXOnOff", "click Setting.VibrationOnOff");
+        Assert.Equal(z, BallZ);
+        Assert.Equal("3.00", Find<Setting>().label.text);
+        Assert.Equal(0, SoundManager.instance.music.volume);
+        Assert.Equal(0, SoundManager.instance.SFX.volume);
+        Assert.Equal("musicOff", Find<Setting>().musicImg.sprite.name);
+        Run("wait 0.2", "key Escape");
+        Assert.False(Panel("settings").activeSelf);
+        Assert.Equal(3, TouchInPut.instance.rotationSpeed);
+        Transform level = FindAll<Transform>().First(t => t.name == "Level");
+        float angle = level.eulerAngles.z;
+        Run("swipe 10");
+        Assert.Equal((angle - 15 + 360) % 360, level.eulerAngles.z, 1);
+        Assert.True(BallZ > z);
+        Run("click MainMenu.GamePused false");
+        Assert.All(MainMenu.instance.buttonsList, b => Assert.True(b.activeSelf));
+        z = BallZ;
+        Run("wait 0.2", "click MainMenu.GameResume false", "wait 0.2");
+        Assert.True(BallZ > z + 1);
+        Run("click MainMenu.ExitGame");
+        Assert.Contains("Application.Quit", Log);
+        Restart();
+        Assert.False(LoadDataBase.Music || LoadDataBase.Sfx || LoadDataBase.Vibration);
+        Assert.Equal(3, PlayerPrefs.GetFloat("rotationSpeed"));
+    }
+
+    [Fact]
+    public void LabelsShowTheSavedData()
+    {
+        ToGame(3);
+        LabelController[] labels = FindAll<LabelController>();
+        string Label(LabelType type) => labels.First(l => l.type == type).tLabel.text;
+        Assert.Equal("3", Label(LabelType.CurrentLevel));
+        Assert.Equal("4", Label(LabelType.NextLevel));
+        Assert.Equal("No Name", labels.First(l => l.type == LabelType.PlayerName).tMesh.text);
+        Assert.Equal("0", labels.First(l => l.type == LabelType.PlayerScore).tMesh.text);
+    }
+
+    [Fact]
+    public void RewardMeterOpensTheRewardAtTheEndOfARange()
+    {
+        ToGame(5);
+        Assert.Equal("4", RewardMeter.instance.label_r.text);
+        Assert.Equal(200, RewardMeter.instance.indicPos.localPosition.x);
+        Assert.True(Panel("reward").activeSelf);
+        Assert.True(RewardMeter.instance.rewardIcons[1].activeSelf);
+        Assert.Equal(4, PlayerPrefs.GetInt("lastReward"));
+    }
+
+    [Fact]
+    public void RatingIsAskedAtItsLevelAndRateOpensTheStore()
+    {
+        StartRun(11);
+        Autopilot(15);
+        Run("wait 2.5");
+        Assert.Equal(12, LoadDataBase.Level);
+        Assert.True(Panel("rating").activeSelf);
+        Run("click RatingAsk.OpenRating");
+        Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.colorball", Log);
+        Assert.Equal("rated", PlayerPrefs.GetString("Rating"));
+        Assert.False(Panel("rating").activeSelf);
+    }
+
+    [Fact]
+    public void RemindersAreScheduledOnHeartUseAndOnQuit()
+    {
+        ToGame();
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+        Run("click HeartsController.UseHeart");
+        Assert.Equal(4, AndroidNotificationCenter.Scheduled.Count);
+        Assert.All(AndroidNotificationCenter.Scheduled, s => Assert.Equal("channel_id", s.ChannelId));
+        System.TimeSpan full = AndroidNotificationCenter.Scheduled[3].Notification.FireTime - System.DateTime.Now;
+        Assert.InRange(full.TotalMinutes, 119, 120);
+        Run("click HeartsController.UseHeart", "quit");
+        Assert.Equal(4, AndroidNotificationCenter.Scheduled.Count);
+        full = AndroidNotificationCenter.Scheduled[3].Notification.FireTime - System.DateTime.Now;
+        Assert.InRange(full.TotalMinutes, 239, 240);
+    }
+
+    [Fact]
+    public void SoundFollowsTheSettingsAndTheEvents()
+    {
+        ToGame();
+        Assert.Equal(0.35f, SoundManager.instance.music.volume);
+        Assert.True(SoundManager.instance.music.isPlaying);
+        Assert.Equal(0.65f, SoundManager.instance.SFX.volume);
+        Run("click MainMenu.GameStarted", "swipe 2");
+        float changer = FindAll<MaterialChangePoint>().Min(c => c.transform.position.z);
+        while (BallZ < changer - 1.5f)
+        {
+            Run("wait 0.05");
+        }
+        Run("wait 0.05");
+        Assert.StartsWith("colorChange", SoundSFX.instance.AC.clip.name);
+        Crash();
+        Assert.StartsWith("hitWall", SoundSFX.instance.AC.clip.name);
+    }
+
+    [Fact]
+    public void LevelTestToolJumpsToATypedLevel()
+    {
+        ToGame(7);
+        Assert.Equal(7, LoadDataBase.Level);
+        Assert.Equal(7, PlayerPrefs.GetInt("testLevel"));
+        Assert.Equal("7", FindAll<LabelController>().First(l => l.type == LabelType.CurrentLevel).tLabel.text);
+        Run("set LevelTestScript.levelSelector 12");
+        Assert.Equal("12", Find<LevelTestScript>().label.text);
+    }
+
+    [Fact]
+    public void SavedDataIsEncryptedSurvivesARestartAndGoesToTheCloud()
+    {
+        ToGame(3);
+        string prefs = File.ReadAllText(Path.Combine(DataPath, "prefs.json"));
+        Assert.DoesNotContain("No Name", prefs);
+        Restart();
+        Run("wait 2.3", "click MainMenu.SignInPlayer");
+        Assert.Equal(3, LoadDataBase.Level);
+        Assert.True(LoadDataBase.SignedIn);
+        Assert.True(MainMenu.instance.signOutBtn.activeSelf);
+        Run("click MainMenu.GameStarted", "swipe 2");
+        Autopilot(12);
+        Run("wait 2.5");
+        Assert.Contains("\"level\":4", File.ReadAllText(Path.Combine(DataPath, "cloud.json")));
+        Run("click MainMenu.SignOutPlayer");
+        Assert.False(LoadDataBase.SignedIn);
+    }
+
+    [Fact]
+    public void LightFlickersAndColoursComeFromUnlockedPairs()
+    {
+        ToGame();
+        Light light = Find<WFX_LightFlicker>().GetComponent<Light>();
+        int toggles = 0;
+        for (int i = 0; i < 12; i++)
+        {
+            bool was = light.enabled;
+            Host.Frames(1);
+            toggles += was == light.enabled ? 0 : 1;
+        }
+        Assert.InRange(toggles, 3, 5);
+        Assert.All(FindAll<MaterialChangePoint>(), c => Assert.Contains(c.targetTag, new[] { "Red", "Blue", "Green" }));
     }
 }
