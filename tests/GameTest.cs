@@ -69,7 +69,22 @@ public abstract class GameTest : IDisposable
     protected static float BallZ => PlayerController.instance.transform.position.z;
 
     /// <summary>
-    /// Scene 1 with the level built and started.
+    /// How often a state flips over that many frames.
+    /// </summary>
+    protected static int Toggles(Func<bool> state, int frames)
+    {
+        int toggles = 0;
+        for (int i = 0; i < frames; i++)
+        {
+            bool was = state();
+            Host.Frames(1);
+            toggles += was == state() ? 0 : 1;
+        }
+        return toggles;
+    }
+
+    /// <summary>
+    /// Scene 1 with the level built; another level is typed into the level test tool.
     /// </summary>
     protected void ToGame(int level = 0)
     {
@@ -90,14 +105,12 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// The first wall piece ahead of the ball: its main (breakable) piece, or one of its other-coloured slices.
+    /// The first wall that the ball hasn't passed.
     /// </summary>
-    protected static GameObject NextPiece(bool main)
+    protected static WallController NextWall()
     {
-        float z = PlayerHitController.instance.transform.position.z;
-        WallController wall = FindAll<WallController>().Where(w => w.transform.position.z > z + 1.6f)
-            .OrderBy(w => w.transform.position.z).FirstOrDefault();
-        return wall == null ? null : main ? wall.gameObject : wall.slices[0];
+        float z = BallZ;
+        return FindAll<WallController>().Where(w => w.transform.position.z > z - 0.8f).OrderBy(w => w.transform.position.z).FirstOrDefault();
     }
 
     /// <summary>
@@ -107,7 +120,8 @@ public abstract class GameTest : IDisposable
     {
         Vector3 p = piece.transform.position;
         float angle = (float)(Math.Atan2(p.x, p.y) * 180 / Math.PI);
-        float degreesPerPixel = TouchInPut.instance.rotationSpeed * (0.5f + 0.04f * DataBase.LoadDataBase.Level);
+        int level = DataBase.LoadDataBase.Level;
+        float degreesPerPixel = TouchInPut.instance.rotationSpeed * (0.5f + (level < 50 ? 0.04f * level : 2));
         if (Math.Abs(angle) > 1)
         {
             Run("swipe " + (-angle / degreesPerPixel).ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -115,32 +129,39 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Steers each wall's own colour under the ball until the run ends or the time is up.
+    /// Steers the ball's own colour, or another, of the next wall under the ball and runs three frames; so many
+    /// times or until the run stops.
     /// </summary>
-    protected void Autopilot(float seconds, float untilZ = float.MaxValue)
+    protected void Steer(bool own, int times = 1)
     {
-        for (int frames = 0; frames < seconds * 60 && GameManager.instance.touchState && BallZ < untilZ; frames += 3)
+        for (int i = 0; i < times && GameManager.instance.touchState; i++)
         {
-            GameObject piece = NextPiece(true);
-            if (piece != null)
+            WallController wall = NextWall();
+            if (wall != null)
             {
-                SteerTo(piece);
+                SteerTo(own ? wall.gameObject : wall.slices[0]);
             }
             Host.Frames(3);
         }
     }
 
     /// <summary>
-    /// Steers a piece of another colour under the ball once the two unhittable seconds are over.
+    /// Steers each wall's own colour under the ball until the run ends, the ball reaches untilZ or the time is up.
+    /// </summary>
+    protected void Autopilot(float seconds, float untilZ = float.MaxValue)
+    {
+        for (int frames = 0; frames < seconds * 60 && BallZ < untilZ; frames += 3)
+        {
+            Steer(true);
+        }
+    }
+
+    /// <summary>
+    /// Steers pieces of another colour under the ball once the two unhittable seconds are over.
     /// </summary>
     protected void Crash()
     {
         Run("wait 2");
-        GameObject piece = NextPiece(false);
-        SteerTo(piece);
-        for (int frames = 0; frames < 300 && !Panel("chance").activeSelf; frames++)
-        {
-            Host.Frames(1);
-        }
+        Steer(false, 100);
     }
 }

@@ -63,7 +63,7 @@ public class JobTests : GameTest
         Assert.All(MainMenu.instance.buttonsList, b => Assert.False(b.activeSelf));
         Assert.Equal("begin0", SoundSFX.instance.AC.clip.name);
         // Unhittable for two seconds: a piece of another colour doesn't end the run.
-        SteerTo(NextPiece(false));
+        SteerTo(NextWall().slices[0]);
         Run("wait 0.8");
         Assert.False(Panel("chance").activeSelf);
         Assert.True(BallZ > 10);
@@ -91,7 +91,7 @@ public class JobTests : GameTest
     public void OwnColourBreaksAWallAndAnotherEndsTheRun()
     {
         StartRun();
-        GameObject piece = NextPiece(true);
+        GameObject piece = NextWall().gameObject;
         SteerTo(piece);
         Run("wait 0.6");
         Assert.True(int.Parse(MainMenu.instance.GameScore.text) >= 2);
@@ -110,15 +110,8 @@ public class JobTests : GameTest
         Assert.False(gift.holder.activeSelf);
         Assert.Equal(Items.ItemType.noCollusion, gift.type);
         Renderer ball = PlayerHitController.instance.renderer;
-        int blinks = 0;
-        for (int i = 0; i < 30; i++)
-        {
-            bool shown = ball.enabled;
-            Host.Frames(1);
-            blinks += shown == ball.enabled ? 0 : 1;
-        }
-        Assert.InRange(blinks, 2, 3);
-        SteerTo(NextPiece(false));
+        Assert.InRange(Toggles(() => ball.enabled, 30), 2, 3);
+        SteerTo(NextWall().slices[0]);
         Run("wait 1.5");
         Assert.False(Panel("chance").activeSelf);
         Run("wait 3");
@@ -367,14 +360,7 @@ public class JobTests : GameTest
     {
         ToGame();
         Light light = Find<WFX_LightFlicker>().GetComponent<Light>();
-        int toggles = 0;
-        for (int i = 0; i < 12; i++)
-        {
-            bool was = light.enabled;
-            Host.Frames(1);
-            toggles += was == light.enabled ? 0 : 1;
-        }
-        Assert.InRange(toggles, 3, 5);
+        Assert.InRange(Toggles(() => light.enabled, 12), 3, 5);
         Assert.All(FindAll<MaterialChangePoint>(), c => Assert.Contains(c.targetTag, new[] { "Red", "Blue", "Green" }));
     }
 }

@@ -123,6 +123,7 @@ public class RuleTests : GameTest
         Run("wait 0.5");
         Assert.Equal(0, TouchInPut.instance.direction.x);
         Assert.Equal(0, BallZ);
+        Input.SetTouches();
         Run("click MainMenu.GameStarted");
         float speed = TouchInPut.instance.rotationSpeed;
         Finger(200, 0, TouchPhase.Began);
@@ -170,36 +171,37 @@ public class RuleTests : GameTest
         Assert.Single(FindAll<Items>());
         ToLevel(27);
         Assert.Empty(FindAll<Items>());
-        Run("click MainMenu.GameStarted", "swipe 2", "wait 2.1");
+        // Past the two unhittable seconds, then a shield.
+        Run("click MainMenu.GameStarted", "swipe 2");
+        Steer(true, 45);
         GameObject shield = PlayerHitController.instance.shield;
-        Pick(Items.ItemType.shield);
+        Pick(BallZ + 1.5f, Items.ItemType.shield);
         Assert.True(shield.activeSelf);
-        SteerTo(NextPiece(false));
-        for (int frames = 0; frames < 120 && shield.activeSelf; frames++)
+        for (int steps = 0; steps < 40 && shield.activeSelf; steps++)
         {
-            Host.Frames(1);
+            Steer(false);
         }
         Assert.False(shield.activeSelf);
         Assert.False(Panel("chance").activeSelf);
-        Crash();
+        Steer(false, 40);
         Assert.True(Panel("chance").activeSelf);
     }
 
     [Fact]
     public void NoCollisionAndSlowMotionLastFiveSeconds()
     {
-        StartRun(27);
-        Run("wait 2.1");
-        float start = Pick(Items.ItemType.noCollusion, Items.ItemType.slowMotion);
+        // Taken together with level 49's own gift, whatever it is, so that all end at once.
+        StartRun(49);
+        Items own = Find<Items>();
+        float start = Pick(own.transform.position.z, Items.ItemType.noCollusion, Items.ItemType.slowMotion);
+        Assert.False(own.holder.activeSelf);
         Assert.Equal(0.5f, Time.timeScale);
-        bool blinked = false;
-        while (Time.time < start + 4.8f)
+        while (Time.time < start + 4.8f && GameManager.instance.touchState)
         {
-            SteerTo(NextPiece(false));
-            Host.Frames(3);
-            blinked |= !PlayerHitController.instance.renderer.enabled;
+            Steer(false);
         }
-        Assert.True(blinked);
+        // Pieces of other colours were met (their colliders are off) and the run goes on.
+        Assert.Contains(FindAll<WallController>(), w => !w.slices[0].GetComponent<Collider>().enabled);
         Assert.False(Panel("chance").activeSelf);
         Assert.Equal(0.5f, Time.timeScale);
         for (int frames = 0; frames < 60 && Time.timeScale != 1; frames++)
@@ -208,11 +210,7 @@ public class RuleTests : GameTest
         }
         Assert.InRange(Time.time - start, 4.9f, 5.1f);
         Assert.True(PlayerHitController.instance.renderer.enabled);
-        for (int frames = 0; frames < 90 && !Panel("chance").activeSelf; frames += 3)
-        {
-            SteerTo(NextPiece(false));
-            Host.Frames(3);
-        }
+        Steer(false, 40);
         Assert.True(Panel("chance").activeSelf);
     }
 
@@ -262,7 +260,7 @@ public class RuleTests : GameTest
     static int[] Rooms(string wall1, string wall2)
     {
         Transform[] all = FindAll<Transform>();
-        int Walls(string sides) => all.Count(t => t.parent != null && t.parent.name == "Level" && t.name.EndsWith(sides + "(Clone)"));
+        int Walls(string sides) => all.Count(t => t.parent != null && t.parent.name == "Level" && t.name.Contains("Wall_") && t.name.EndsWith(sides + "(Clone)"));
         return new[] { FindAll<MaterialChangePoint>().Length, all.Count(t => t.tag == "staticObstical"),
             all.Count(t => t.tag == "dynamicObstical"), Walls(wall1), Walls(wall2), FindAll<Items>().Length };
     }
@@ -283,17 +281,17 @@ public class RuleTests : GameTest
     }
 
     /// <summary>
-    /// Copies of the scene's gift prefabs just ahead of the ball, run into; the time they were taken.
+    /// Copies of the scene's gift prefabs at z, steered to along the ball's own colours; the time they were taken.
     /// </summary>
-    static float Pick(params Items.ItemType[] types)
+    float Pick(float z, params Items.ItemType[] types)
     {
         GameObject[] prefabs = (GameObject[])typeof(LevelLoader).GetField("giftItems", BindingFlags.Instance | BindingFlags.NonPublic)
             .GetValue(Find<LevelLoader>());
         Items[] gifts = types.Select(type => UnityEngine.Object.Instantiate(prefabs.First(p => p.GetComponent<Items>().type == type),
-            new Vector3(0, 1.3f, BallZ + 1.5f), Quaternion.identity).GetComponent<Items>()).ToArray();
-        for (int frames = 0; frames < 60 && gifts.Any(g => g.holder.activeSelf); frames++)
+            new Vector3(0, 1.3f, z), Quaternion.identity).GetComponent<Items>()).ToArray();
+        for (int steps = 0; steps < 100 && gifts.Any(g => g.holder.activeSelf); steps++)
         {
-            Host.Frames(1);
+            Steer(true);
         }
         Assert.All(gifts, g => Assert.False(g.holder.activeSelf));
         return Time.time;
