@@ -124,13 +124,13 @@ public static class Host
     }
 
     /// <summary>
-    /// What a UI button bound to that method of the live component does; a button that isn't interactable does nothing.
+    /// What a UI button bound to that method of the live component does; a button that can't be pressed does nothing.
     /// </summary>
     static void Click(string target, string argument)
     {
         string[] names = target.Split('.');
         Button button;
-        if (Scenes.Buttons.TryGetValue(target, out button) && button != null && !button.interactable)
+        if (Scenes.Buttons.TryGetValue(target, out button) && button != null && !(button.interactable && button.gameObject.activeInHierarchy))
         {
             Console.WriteLine("click " + target + ": the button can't be pressed");
             return;

@@ -13,7 +13,8 @@ public static class Scenes
     // Ring radius of wall pieces: the ball rides on top of the tube at this height.
     const float Radius = 0.9f;
 
-    // The panels the status line reports, by short name, and the buttons that can refuse a click.
+    // The panels the status line reports, by short name, and the buttons that refuse a click while they can't be
+    // pressed (not interactable, or in a closed panel).
     public static readonly Dictionary<string, GameObject> Panels = new Dictionary<string, GameObject>();
     public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
 
@@ -340,9 +341,17 @@ public static class Scenes
         GameLoseChance chance = Obj("GameLoseChance", canvas).AddComponent<GameLoseChance>();
         chance.holder = Obj("ChanceHolder", chance.gameObject, false);
         chance.loading = Obj("AdLoading", chance.holder, false);
+        foreach (string method in new[] { "WatchAds", "UseHeart", "NoThanks" })
+        {
+            Buttons["GameLoseChance." + method] = Ui<Button>(method + "Button", chance.holder);
+        }
 
         RatingAsk rating = Obj("RatingAsk", canvas).AddComponent<RatingAsk>();
         rating.windowsHolder = Obj("RatingWindow", rating.gameObject, false);
+        foreach (string method in new[] { "OpenRating", "noThanks", "Later" })
+        {
+            Buttons["RatingAsk." + method] = Ui<Button>(method + "Button", rating.windowsHolder);
+        }
 
         RewardMeter reward = Obj("RewardMeter", rewardHolder).AddComponent<RewardMeter>();
         reward.rewardStep = 5;
