@@ -17,12 +17,6 @@ public class Items : MonoBehaviour {
 
     MeshRenderer renderer;
 
-    // Use this for initialization
-    void Start () {
-        // Borrows the player's renderer so the blinking acts on the player, not on this item.
-        renderer = PlayerHitController.instance.renderer;
-    }
-
     // Update is called once per frame
     void Update () {
         if (noCollution)
@@ -74,6 +68,8 @@ public class Items : MonoBehaviour {
             BackToNormalTime = Time.time + 5f;
             noCollution = true;
             PlayerHitController.instance.SetPlayerUnHitable(true);
+            // Borrows the chosen ball's renderer so the blinking acts on the player, not on this item.
+            renderer = PlayerHitController.instance.renderer;
             return;
         }
 

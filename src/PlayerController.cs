@@ -73,8 +73,6 @@ public class PlayerController : MonoBehaviour {
             startSpeedIncrement = 2;
         }
        playerRotationSpeed+=startSpeedIncrement;
-        // Runs in Start so PlayerHitController.instance has been assigned in its Awake.
-        renderer = PlayerHitController.instance.renderer;
     }
 
     private void OnEnable()
@@ -130,6 +128,8 @@ public class PlayerController : MonoBehaviour {
                 startNoHitTime = true;
                 backToNormalTime = Time.time + 2f;
                 PlayerHitController.instance.SetPlayerUnHitable(true);
+                // The chosen ball's renderer, handed over by MainMenu.GameStarted, blinks.
+                renderer = PlayerHitController.instance.renderer;
             }
         }
 	}

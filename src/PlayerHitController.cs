@@ -160,6 +160,8 @@ public class PlayerHitController : MonoBehaviour
     }
     public void SetDefaultRenderer(MeshRenderer R)
     {
+        // The chosen ball takes the colour that the level gave the ball.
+        R.material = renderer.material;
         renderer = R;
     }
     public void Continue()

@@ -104,12 +104,16 @@ public class JobTests : GameTest
     [Fact]
     public void GiftsOnLaterLevelsGiveTheirPowerUp()
     {
-        StartRun(30);
+        ToGame(30);
+        Run("click MainMenu.NextBall", "click MainMenu.NextBall", "click MainMenu.GameStarted", "swipe 2");
+        // The chosen ball wears the ball's colour and blinks through its two unhittable seconds.
+        Renderer ball = MainMenu.instance.ballsList2[2].GetComponent<MeshRenderer>();
+        Assert.Equal(PlayerHitController.instance.tag + "Ball", ball.material.name);
+        Assert.InRange(Toggles(() => ball.enabled, 30), 2, 3);
         Items gift = Find<Items>();
         Autopilot(10, gift.transform.position.z + 0.2f);
         Assert.False(gift.holder.activeSelf);
         Assert.Equal(Items.ItemType.noCollusion, gift.type);
-        Renderer ball = PlayerHitController.instance.renderer;
         Assert.InRange(Toggles(() => ball.enabled, 30), 2, 3);
         SteerTo(NextWall().slices[0]);
         Run("wait 1.5");
