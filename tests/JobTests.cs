@@ -186,7 +186,8 @@ public class JobTests : GameTest
     public void PurchasesAreDeclinedUnlessTheStorePays()
     {
         ToGame();
-        Run("click ShopController.ShowShop");
+        // A reloaded scene's shop gets the store's answers.
+        Run("click LevelTestScript.GameOver", "wait 0.1", "click ShopController.ShowShop");
         Assert.True(Panel("shop").activeSelf);
         Run("click InAppManager.BuyProductID noAds");
         Assert.True(Panel("shopError").activeSelf);

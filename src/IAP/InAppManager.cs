@@ -25,8 +25,8 @@ namespace IAP
 		public Text errorText;
 
 		// Unity IAP objects
-		private static IStoreController m_StoreController;
-		private static IExtensionProvider m_StoreExtensionProvider;
+		private IStoreController m_StoreController;
+		private IExtensionProvider m_StoreExtensionProvider;
 
 		// Store-specific product identifiers. Each is mapped to a general identifier in InitializePurchasing.
 		public const string RemoveAds = "hr_remove_ad";	//Remove Ads
