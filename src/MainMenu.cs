@@ -156,6 +156,8 @@ public class MainMenu : MonoBehaviour
         ballsLock.SetActive(level > DataBase.LoadDataBase.Level);
         lockLevel.text = level.ToString();
         startGameButton.interactable = level <= DataBase.LoadDataBase.Level;
+        // Another ball waits for the start button again.
+        GameManager.instance.IsMainMenu = true;
     }
     public void GamePlayStart()
     {

@@ -50,11 +50,12 @@ public class JobTests : GameTest
     public void ChoosingABallAndSwipingStartsTheRun()
     {
         ToGame();
-        Run("click MainMenu.NextBall");
+        Run("click MainMenu.GameStarted", "click MainMenu.NextBall");
         Assert.True(Panel("lock").activeSelf);
         Assert.Equal("7", MainMenu.instance.lockLevel.text);
-        Run("click MainMenu.GameStarted");
+        Run("click MainMenu.GameStarted", "swipe 2");
         Assert.True(GameManager.instance.IsMainMenu);
+        Assert.True(Panel("menu").activeSelf);
         Run("click MainMenu.PreviusBall");
         Assert.False(Panel("lock").activeSelf);
         Run("click MainMenu.GameStarted", "swipe 2");
