@@ -357,8 +357,13 @@ public class JobTests : GameTest
         Autopilot(12);
         Run("wait 2.5");
         Assert.Contains("\"level\":4", File.ReadAllText(Path.Combine(DataPath, "cloud.json")));
+        Restart();
+        Run("wait 2.3");
+        Assert.False(MainMenu.instance.signUpBtn.activeSelf);
+        Assert.True(MainMenu.instance.signOutBtn.activeSelf);
         Run("click MainMenu.SignOutPlayer");
         Assert.False(LoadDataBase.SignedIn);
+        Assert.True(MainMenu.instance.signUpBtn.activeSelf);
     }
 
     [Fact]

@@ -19,6 +19,14 @@ public class GooglePlayGame : MonoBehaviour
     }
 
     /// <summary>
+    /// The buttons follow the sign-in state saved by an earlier start.
+    /// </summary>
+    void Start()
+    {
+        ShowButtons(DataBase.LoadDataBase.SignedIn);
+    }
+
+    /// <summary>
     /// The cloud slot's data is offered first, so the sign-in flag saved after it is kept.
     /// </summary>
     public void SignUp()
