@@ -217,10 +217,9 @@ public class LevelLoader : MonoBehaviour
             int wallIndex2 = convertWallTypeToInt(data.walltype2);
             int startOffset = data.Gap;
             int sequenceOffset = 0;
-            // One gift per ten levels plus one, e.g. level 35 gives 4; giftStep starts at the room
-            // count.
+            // One gift per ten levels plus one, e.g. level 35 gives 4, spread evenly over the rooms.
             int giftCount = currentLevel / 10 + 1;
-            int giftStep = list.Length;
+            int giftStep = list.Length / giftCount;
 
             //no gift items on the first levels
             if (currentLevel < 27)
@@ -235,7 +234,7 @@ public class LevelLoader : MonoBehaviour
                 giftCount = 8;
                 // Past level 80 gifts are spread eight times per level; e.g. 40 rooms gives a step
                 // of 5.
-                giftStep /= giftCount;
+                giftStep = list.Length / giftCount;
             }
 
             GameManager.instance.newMainColor();

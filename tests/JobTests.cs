@@ -112,6 +112,11 @@ public class JobTests : GameTest
         Assert.Equal(PlayerHitController.instance.tag + "Ball", ball.material.name);
         Assert.InRange(Toggles(() => ball.enabled, 30), 2, 3);
         Items gift = Find<Items>();
+        // Level 30 has four gifts; only the first stays, so that no shield outlasts the spell.
+        foreach (Items other in FindAll<Items>().Where(g => g != gift))
+        {
+            other.gameObject.SetActive(false);
+        }
         Autopilot(10, gift.transform.position.z + 0.2f);
         Assert.False(gift.holder.activeSelf);
         Assert.Equal(Items.ItemType.noCollusion, gift.type);

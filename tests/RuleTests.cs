@@ -167,8 +167,9 @@ public class RuleTests : GameTest
     [Fact]
     public void GiftsFromLevel28AndAShieldAbsorbsExactlyOneWrongHit()
     {
+        // One gift per ten levels plus one: three on level 28.
         ToGame(28);
-        Assert.Single(FindAll<Items>());
+        Assert.Equal(3, FindAll<Items>().Length);
         ToLevel(27);
         Assert.Empty(FindAll<Items>());
         // Past the two unhittable seconds, then a shield.
