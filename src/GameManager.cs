@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour
         MainMenu.instance.OpenGameOver();
         MainMenu.instance.GamePlayEnd();
         MainMenu.instance.GameLoseScore.text = score.ToString();
-        DataBase.LoadDataBase.LastGamePercent = levelMeter.levelMeter.value * 100 / levelMeter.levelMeter.maxValue;
+        DataBase.LoadDataBase.LastGamePercent = (levelMeter.levelMeter.value - levelMeter.levelMeter.minValue) * 100 / (levelMeter.levelMeter.maxValue - levelMeter.levelMeter.minValue);
         if (score > DataBase.LoadDataBase.TopScore)
         {
             DataBase.LoadDataBase.TopScore = score;

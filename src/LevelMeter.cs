@@ -72,12 +72,11 @@ public class LevelMeter : MonoBehaviour {
     void Update () {
         if (isActive)
         {
-            // Progress is measured from 0, not from beginPoint, so a begin point far from 0 skews
-            // the fill.
-            LevelMeterFG.fillAmount = (Player.position.z+ playerPosFixer )/ levelMeter.maxValue;
+            // Progress is measured from beginPoint.
+            LevelMeterFG.fillAmount = (Player.position.z - begin) / Distance;
             levelMeter.value = Player.position.z + playerPosFixer;
 
-            percent.text = (levelMeter.value*100f/levelMeter.maxValue).ToString("F2")+" % ";
+            percent.text = ((levelMeter.value - levelMeter.minValue)*100f/Distance).ToString("F2")+" % ";
         }
     }
 

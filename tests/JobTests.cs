@@ -74,14 +74,19 @@ public class JobTests : GameTest
     public void SwipesTurnTheLevelAndTheMeterFollows()
     {
         StartRun();
+        // The meter counts from a begin point ten units behind the ball.
+        LevelMeter meter = Find<LevelMeter>();
+        meter.beginPoint.position = new Vector3(0, 0, -10);
+        meter.init();
         Transform level = FindAll<Transform>().First(t => t.name == "Level");
         float before = level.eulerAngles.z;
         Run("swipe 30");
         // 30 pixels at sensitivity 2 and turn speed 0.5 on level 0: 30 degrees.
         Assert.Equal((before - 30 + 360) % 360, level.eulerAngles.z, 1);
         Run("wait 1");
-        LevelMeter meter = Find<LevelMeter>();
-        Assert.Equal((BallZ * 100 / meter.levelMeter.maxValue).ToString("F2") + " % ", meter.percent.text);
+        float end = meter.endPoint.position.z;
+        Assert.Equal(((BallZ + 10) * 100 / (end + 10)).ToString("F2") + " % ", meter.percent.text);
+        Assert.Equal((BallZ + 10) / (end + 10), meter.LevelMeterFG.fillAmount, 3);
         Assert.Equal("0%", meter.lastRecordLabel.text);
         Assert.Contains(level.GetComponentsInChildren<Transform>(), t => t.name == "TrailPiece(Clone)");
         Assert.Equal(BallZ, Find<TrailController>().trailHolder.position.z, 3);
@@ -152,6 +157,9 @@ public class JobTests : GameTest
     public void LostRunGoesOnForAHeartOrAnAdThenEnds()
     {
         StartRun(40);
+        // The last percent saved counts from the begin point, as the meter shows it.
+        Find<LevelMeter>().beginPoint.position = new Vector3(0, 0, -10);
+        Find<LevelMeter>().init();
         Crash();
         Run("click GameLoseChance.UseHeart");
         Assert.False(Panel("chance").activeSelf);
