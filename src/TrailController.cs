@@ -21,9 +21,9 @@ public class TrailController : MonoBehaviour
         if(trailRenderer != null)
         {
             Quaternion quat1 = trailRenderer.rotation;
-            // This eases the trail's rotation back toward zero at rotationSpeed degrees per
-            // second.
-            quat1.eulerAngles = Vector3.MoveTowards(trailRenderer.rotation.eulerAngles, Vector3.zero, Time.deltaTime * rotationSpeed);
+            // This eases the trail's rotation back toward zero, the short way, at rotationSpeed
+            // degrees per second.
+            quat1 = Quaternion.RotateTowards(quat1, Quaternion.identity, Time.deltaTime * rotationSpeed);
             trailRenderer.rotation = quat1;
 
 

@@ -90,6 +90,11 @@ public class JobTests : GameTest
         Assert.Equal("0%", meter.lastRecordLabel.text);
         Assert.Contains(level.GetComponentsInChildren<Transform>(), t => t.name == "TrailPiece(Clone)");
         Assert.Equal(BallZ, Find<TrailController>().trailHolder.position.z, 3);
+        // A trail tilted ten degrees back eases 1.5 degrees a frame the short way to zero.
+        Transform trail = Find<TrailController>().trailRenderer;
+        trail.rotation = Quaternion.Euler(-10, 0, 0);
+        Host.Frames(1);
+        Assert.Equal(351.5f, trail.eulerAngles.x, 1);
         Assert.True(Find<Splash>().enabled);
     }
 

@@ -89,6 +89,14 @@ public struct Quaternion
         return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
     }
 
+    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+    {
+        var d = to * Inverse(from);
+        if (d.w < 0f) d = new Quaternion(-d.x, -d.y, -d.z, -d.w);
+        float angle = (float)(Math.Acos(Math.Min(d.w, 1f)) * 360.0 / Math.PI);
+        return angle <= maxDegreesDelta ? to : AngleAxis(maxDegreesDelta, new Vector3(d.x, d.y, d.z)) * from;
+    }
+
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
         a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
