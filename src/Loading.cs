@@ -84,10 +84,11 @@ public class Loading : MonoBehaviour
     /// </summary>
     private void PhaseLoadCheck()
     {
-        //if all phases reports done, mark the scene as loaded
+        //if all phases reports done, load the game scene once
         if (firebase && admob && google && !isSceneLoaded)
         {
             isSceneLoaded = true;
+            SceneManager.LoadScene(1);
         }
     }
 
