@@ -183,6 +183,6 @@ public class AdsController : MonoBehaviour
     
     public bool IsRewardedAdsReady() {
         // False whenever admobStatus is off, whatever AdmobController reports.
-        return admobStatus && AdmobController.instance.isRewardedAdsReady() ? true : false;
+        return admobStatus && AdmobController.instance.isRewardedAdsReady();
     }
 }

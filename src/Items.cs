@@ -57,7 +57,7 @@ public class Items : MonoBehaviour {
         SoundSFX.instance.BreakWallMidle();
         //Hide
         holder.SetActive(false);
-        GameObject effect = (GameObject)Instantiate(hitParticle, transform.position,hitParticle.transform.rotation);
+        GameObject effect = Instantiate(hitParticle, transform.position,hitParticle.transform.rotation);
         Destroy(effect, 3);
 
         //checking items

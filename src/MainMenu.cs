@@ -71,8 +71,7 @@ public class MainMenu : MonoBehaviour
     void Start()
     {
         // Starting at -1 lets NextBall step to index 0 on its first call.
-        currentBall = 0;
-        currentBall--;
+        currentBall = -1;
         NextBall();
         PlayerPrefs.SetString("GameState", "MainMenu");
     }

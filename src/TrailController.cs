@@ -20,11 +20,9 @@ public class TrailController : MonoBehaviour
     {
         if(trailRenderer != null)
         {
-            Quaternion quat1 = trailRenderer.rotation;
             // This eases the trail's rotation back toward zero, the short way, at rotationSpeed
             // degrees per second.
-            quat1 = Quaternion.RotateTowards(quat1, Quaternion.identity, Time.deltaTime * rotationSpeed);
-            trailRenderer.rotation = quat1;
+            trailRenderer.rotation = Quaternion.RotateTowards(trailRenderer.rotation, Quaternion.identity, Time.deltaTime * rotationSpeed);
 
 
             // The holder follows the player only along z, while x and y stay at the origin.

@@ -793,8 +793,7 @@ namespace DataBase
 
 		static bool checkInitilize()
 		{
-			bool status = false;
-			return status;
+			return false;
 		}
 
 		static void checkInitilized()
