@@ -59,8 +59,8 @@ public class PlayerController : MonoBehaviour {
         rotation.enabled = false;
         moveEffect.Stop();
         trailEffect.Stop();
-        ParticleSystem.MainModule ssmmef = speedEffect.main;
-        ssmmef.simulationSpeed = 0.2f;
+        ParticleSystem.MainModule speedMain = speedEffect.main;
+        speedMain.simulationSpeed = 0.2f;
         float startSpeedIncrement = 0;
         // Steering speed grows by 0.04 per level up to level 49 (1.96 at most), then is fixed at
         // 2. Level 10 adds 0.4.
@@ -90,9 +90,9 @@ public class PlayerController : MonoBehaviour {
             holderBall.position = Vector3.Lerp(holderBall.position, target, Time.deltaTime*3);
             float rotValue = TouchInPut.instance.direction.x *playerRotationSpeed;
             holderCylander.transform.eulerAngles = new Vector3(0,0, holderCylander.transform.eulerAngles.z - rotValue);
-            ParticleSystem.ForceOverLifetimeModule p = moveParticle.forceOverLifetime;
-            p.xMultiplier = TouchInPut.instance.direction.x *-1;
-            p.yMultiplier =Mathf.Abs( TouchInPut.instance.direction.x)*-0.5f;
+            ParticleSystem.ForceOverLifetimeModule moveForce = moveParticle.forceOverLifetime;
+            moveForce.xMultiplier = TouchInPut.instance.direction.x *-1;
+            moveForce.yMultiplier =Mathf.Abs( TouchInPut.instance.direction.x)*-0.5f;
             // Two-second grace period: the ball blinks every 0.2 seconds until backToNormalTime.
             if (startNoHitTime)
             {
@@ -122,8 +122,8 @@ public class PlayerController : MonoBehaviour {
                 isAlive = true;
                 moveEffect.Play();
                 trailEffect.Play();
-                ParticleSystem.MainModule ssmme = speedEffect.main;
-                ssmme.simulationSpeed = 1;
+                ParticleSystem.MainModule speedMain = speedEffect.main;
+                speedMain.simulationSpeed = 1;
                 GameManager.instance.GameStart(transform.position);
                 startNoHitTime = true;
                 backToNormalTime = Time.time + 2f;
@@ -146,8 +146,8 @@ public class PlayerController : MonoBehaviour {
             gameIsOver = true;
             moveEffect.Stop();
             trailEffect.Stop();
-            ParticleSystem.MainModule ssme = speedEffect.main;
-            ssme.simulationSpeed = 0.2f;
+            ParticleSystem.MainModule speedMain = speedEffect.main;
+            speedMain.simulationSpeed = 0.2f;
             GameManager.instance.GameOver(transform.position,false);
         }
     }
@@ -205,8 +205,8 @@ public class PlayerController : MonoBehaviour {
             trailEffect.Stop();
             trailEffect.Play();
         }
-        ParticleSystem.MainModule ssme = speedEffect.main;
-        ssme.simulationSpeed = 1;
+        ParticleSystem.MainModule speedMain = speedEffect.main;
+        speedMain.simulationSpeed = 1;
     }
 
     public void SetPlayerUnhitForBegin()
