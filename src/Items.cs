@@ -10,10 +10,10 @@ public class Items : MonoBehaviour {
     //some items props
     bool noCollution;
     bool slowMotion;
-    float BackToNormalTime;
+    float noCollutionEndTime;
     float nextRenderTime;
 
-    float backToNormalTime;
+    float slowMotionEndTime;
 
     MeshRenderer renderer;
 
@@ -23,7 +23,7 @@ public class Items : MonoBehaviour {
         {
             // When the 5 seconds end, hits and visibility come back together, so the player is
             // never left hidden.
-            if (BackToNormalTime<Time.time)
+            if (noCollutionEndTime<Time.time)
             {
                 PlayerHitController.instance.SetPlayerUnHitable(false);
                 renderer.enabled = true;
@@ -38,7 +38,7 @@ public class Items : MonoBehaviour {
         }
         if (slowMotion)
         {
-            if (backToNormalTime < Time.time)
+            if (slowMotionEndTime < Time.time)
             {
                 Time.timeScale = 1f;
                 slowMotion = false;
@@ -65,7 +65,7 @@ public class Items : MonoBehaviour {
         //noCollution items
         if (type==ItemType.noCollusion)
         {
-            BackToNormalTime = Time.time + 5f;
+            noCollutionEndTime = Time.time + 5f;
             noCollution = true;
             PlayerHitController.instance.SetPlayerUnHitable(true);
             // Borrows the chosen ball's renderer so the blinking acts on the player, not on this item.
@@ -84,7 +84,7 @@ public class Items : MonoBehaviour {
         if (type == ItemType.slowMotion)
         {
             slowMotion = true;           
-            backToNormalTime = Time.time + 5f;
+            slowMotionEndTime = Time.time + 5f;
             return;
         }
     }
