@@ -269,7 +269,7 @@ public class LevelLoader : MonoBehaviour
                 }
                 else if (list[room] == "obstical")
                 {
-                    GameObject obstaclePrefab = obstecalTypeToInt(data.obstcletype, data.obstcletype2);
+                    GameObject obstaclePrefab = obstecalTypeToPrefab(data.obstcletype, data.obstcletype2);
                     GameObject obstacle = Instantiate(obstaclePrefab, Vector3.zero, obstaclePrefab.transform.rotation);
                     rotation = obstacle.transform.rotation;
                     rotation.eulerAngles += new Vector3(Random.Range(-180, 180), 0f, 0f);
@@ -403,7 +403,7 @@ public class LevelLoader : MonoBehaviour
     /// <summary>
     /// Unmatched type2 values use index 0; an unmatched obstacle type returns null.
     /// </summary>
-    private GameObject obstecalTypeToInt(ObstacleTypes type, ObstacleTypes2 type2)
+    private GameObject obstecalTypeToPrefab(ObstacleTypes type, ObstacleTypes2 type2)
     {
         int index = 0;
         switch (type2)

@@ -91,40 +91,40 @@ public class LocalNotification : MonoBehaviour
         int level = DataBase.LoadDataBase.GetHeartsLevel();
 
         //heart time per heart in minutes
-        int fixer = 120;
+        int minutesPerHeart = 120;
 
         //1- 2 hour per heart
         if (level==3)
         {
-            fixer = 120;
+            minutesPerHeart = 120;
         }
         //2- 1h   30 min per heart
         else if (level == 5)
         {
-            fixer = 90;
+            minutesPerHeart = 90;
         }
         //3- 1h per heart
         else if (level == 10)
         {
-            fixer = 60;
+            minutesPerHeart = 60;
         }
         else if(level  == 15)
         {
-            fixer = 30;
+            minutesPerHeart = 30;
         }
 
 
         // Missing hearts times minutes per heart; e.g. level 5 with 2 left gives 3 * 90 = 270
         // minutes.
-        int numberOfAvailableHearts = level - DataBase.LoadDataBase.GetRemainedHearts();
+        int missingHearts = level - DataBase.LoadDataBase.GetRemainedHearts();
 
 
-        if (numberOfAvailableHearts>0)
+        if (missingHearts>0)
         {
             Unity.Notifications.Android.AndroidNotification fullHeart = new Unity.Notifications.Android.AndroidNotification();
             fullHeart.Title = "♥ Helix Road : Color Ball Rush";
             fullHeart.Text = "you now have full lives. tap here to continue your Helix Road ";
-            fullHeart.FireTime = DateTime.Now.AddMinutes(fixer*numberOfAvailableHearts);
+            fullHeart.FireTime = DateTime.Now.AddMinutes(minutesPerHeart*missingHearts);
 
             Unity.Notifications.Android.AndroidNotificationCenter.SendNotification(fullHeart, "channel_id");
         }
