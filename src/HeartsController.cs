@@ -124,12 +124,12 @@ public class HeartsController : MonoBehaviour
     {
         LoadDataBase.initilize();
         remainedHearts.text = LoadDataBase.GetRemainedHearts().ToString();
-        string nITime = LoadDataBase.NextHeartTime();
+        string nextTime = LoadDataBase.NextHeartTime();
         //heart level is the number of hearts the player can have: 3, 5, 10 or 15
         heartLevel = LoadDataBase.GetHeartsLevel();
 
         // "nothing" is the stored marker for no pending refill, so the countdown stops.
-        if (nITime == "nothing")
+        if (nextTime == "nothing")
         {
             showTimer = false;
             return;
@@ -139,7 +139,7 @@ public class HeartsController : MonoBehaviour
         {
             // The stored time is the Int64 from DateTime.ToBinary, kept as a string; a value that
             // does not parse leaves the timer state unchanged.
-            nextItemTime = DateTime.FromBinary(Convert.ToInt64(nITime));
+            nextItemTime = DateTime.FromBinary(Convert.ToInt64(nextTime));
             showTimer = true;
         }
         catch

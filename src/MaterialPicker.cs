@@ -15,12 +15,12 @@ public class MaterialPicker : MonoBehaviour {
 	}
     /// <summary>
     /// Counts entries from the start until one is still locked, then picks one at random. With
-    /// unlockLevel {0,5,10} and level 6, j is 2 and the index is 0 or 1. If the first entry is
-    /// locked, j is 0 and index 0 is still returned.
+    /// unlockLevel {0,5,10} and level 6, unlocked is 2 and the index is 0 or 1. If the first entry is
+    /// locked, unlocked is 0 and index 0 is still returned.
     /// </summary>
     public Material[] GetMaterial(int level)
     {
-        int j = 0;
+        int unlocked = 0;
         for (int i = 0; i < wallMaterial.Length; i++)
         {
             if (unlockLevel[i] > level)
@@ -29,10 +29,10 @@ public class MaterialPicker : MonoBehaviour {
             }
             else
             {
-                j++;
+                unlocked++;
             }
         }
-        int index = Random.Range(0, j);
+        int index = Random.Range(0, unlocked);
 
         return new Material[] { wallMaterial[index],playerMaterial[index] };
     }

@@ -109,10 +109,10 @@ public class PlayerHitController : MonoBehaviour
         {
             // All colliders on the wall are switched off first, so the same wall cannot fire again
             // whether or not the ball survives.
-            Collider[] col2 = col.GetComponents<Collider>();
-            for (int i = 0; i < col2.Length; i++)
+            Collider[] colliders = col.GetComponents<Collider>();
+            for (int i = 0; i < colliders.Length; i++)
             {
-                col2[i].enabled = false;
+                colliders[i].enabled = false;
             }
 
 
@@ -139,9 +139,9 @@ public class PlayerHitController : MonoBehaviour
                 SoundSFX.instance.HitWall();
 
                 Instantiate(breakEffect, new Vector3(0, 0.9f, this.playerHolder.transform.position.z), breakEffect.transform.rotation);
-                GameObject temp = Instantiate(loseParticle, new Vector3(0, 0.9f, playerHolder.transform.position.z), breakEffect.transform.rotation);
-                temp.GetComponent<ParticleSystemRenderer>().material = renderer.material;
-                Destroy(temp, 3);
+                GameObject loseEffect = Instantiate(loseParticle, new Vector3(0, 0.9f, playerHolder.transform.position.z), breakEffect.transform.rotation);
+                loseEffect.GetComponent<ParticleSystemRenderer>().material = renderer.material;
+                Destroy(loseEffect, 3);
                 // Touch input stops before playerHit so no steering happens after death.
                 GameManager.instance.touchState = false;
                 playerHolder.SetActive(false);
@@ -158,11 +158,11 @@ public class PlayerHitController : MonoBehaviour
             }
         }
     }
-    public void SetDefaultRenderer(MeshRenderer R)
+    public void SetDefaultRenderer(MeshRenderer ballRenderer)
     {
         // The chosen ball takes the colour that the level gave the ball.
-        R.material = renderer.material;
-        renderer = R;
+        ballRenderer.material = renderer.material;
+        renderer = ballRenderer;
     }
     public void Continue()
     {

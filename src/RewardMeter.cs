@@ -91,37 +91,37 @@ public class RewardMeter : MonoBehaviour {
 
 
 			int indicPosVal = 0;
-			int nimiArry = 0;
+			int rangeIndex = 0;
 			// If the reward for this level was already given, it moves to the next range and
 			// shifts the level ahead by one. Without a matching range, index 0 is used.
 			for (int i = 0; i < info.Length; i++) {
 				if (localLevel >= info [i].beginLevel && localLevel <= info [i].endLevel) {
 					if(lastRewardLevel == localLevel && i+1 < info.Length){
-						nimiArry = i + 1;
+						rangeIndex = i + 1;
 						localLevel ++;
 						changeIndic = true ;
 					}else{
-						nimiArry = i;
+						rangeIndex = i;
 					}
 				}
 			}
-			label_1.text = info [nimiArry].beginLevel.ToString ();
-			label_2.text = info [nimiArry].endLevel.ToString ();
+			label_1.text = info [rangeIndex].beginLevel.ToString ();
+			label_2.text = info [rangeIndex].endLevel.ToString ();
 			label_r.text = (localLevel).ToString ();
 			// Levels left in the range; it is an index into indicatorPoses and fillSteps, so both
 			// need an entry for every possible gap.
-			indicPosVal = info [nimiArry].endLevel - localLevel;
+			indicPosVal = info [rangeIndex].endLevel - localLevel;
 
-            Debug.Log(indicPosVal.ToString() + "---------------------" + localLevel.ToString() + "---" + info[nimiArry].beginLevel.ToString() + "---" + info[nimiArry].endLevel.ToString());
+            Debug.Log(indicPosVal.ToString() + "---------------------" + localLevel.ToString() + "---" + info[rangeIndex].beginLevel.ToString() + "---" + info[rangeIndex].endLevel.ToString());
            
 			indicPos.localPosition = new Vector3(indicatorPoses[indicPosVal],indicPos.localPosition.y,indicPos.localPosition.z);
 			if (indicPosVal == 0 && lastRewardLevel != localLevel) {
 				// With rewardStep 5 and level 9, (9+1)/5 gives reward icon 2.
-				int tempReward = (localLevel + 1) / rewardStep;
-				Debug.Log ("=================> reward index : " + tempReward.ToString ());
-				if (tempReward < rewardIcons.Length) {
+				int rewardIndex = (localLevel + 1) / rewardStep;
+				Debug.Log ("=================> reward index : " + rewardIndex.ToString ());
+				if (rewardIndex < rewardIcons.Length) {
 					for (int i = 0; i < rewardIcons.Length; i++) {
-						if (i == tempReward) {
+						if (i == rewardIndex) {
 							rewardDialog.SetActive (true);
 							rewardEffect.SetActive (true);
 							rewardIcons [i].SetActive (true);

@@ -31,7 +31,7 @@ public class Setting : MonoBehaviour
     public Sprite vibreOnSprite;
     public Sprite vibreOffSprite;
 
-    private bool temp;
+    private bool wasMainMenu;
     private bool restoreTimeScale;
 
     private float nextAction;
@@ -50,22 +50,22 @@ public class Setting : MonoBehaviour
 
 
     /// <summary>
-    /// Saves a default of 2 the first time. IsMainMenu is stored in temp and forced to true while
+    /// Saves a default of 2 the first time. IsMainMenu is stored in wasMainMenu and forced to true while
     /// the panel is open; OnExitSetting puts it back.
     /// </summary>
     void OnEnable()
     {
-        float tempSpeed = 2;
+        float savedSpeed = 2;
         if (PlayerPrefs.HasKey("rotationSpeed"))
         {
-            tempSpeed = PlayerPrefs.GetFloat("rotationSpeed");
+            savedSpeed = PlayerPrefs.GetFloat("rotationSpeed");
         }
         else
         {
-            PlayerPrefs.SetFloat("rotationSpeed", tempSpeed);
+            PlayerPrefs.SetFloat("rotationSpeed", savedSpeed);
         }
 
-        temp = GameManager.instance.IsMainMenu;
+        wasMainMenu = GameManager.instance.IsMainMenu;
         GameManager.instance.IsMainMenu = true;
 
         if (DataBase.LoadDataBase.Music)
@@ -96,7 +96,7 @@ public class Setting : MonoBehaviour
         }
         restoreTimeScale = false;
         menuHolder.sizeDelta = new Vector2(menuHolder.sizeDelta.x, 700);
-        rotationSpeedSlider.value = tempSpeed;
+        rotationSpeedSlider.value = savedSpeed;
         label.text = rotationSpeedSlider.value.ToString("F2");
     }
 
@@ -114,7 +114,7 @@ public class Setting : MonoBehaviour
         }
         PlayerPrefs.SetFloat("rotationSpeed", rotationSpeedSlider.value);
         TouchInPut.instance.rotationSpeed = rotationSpeedSlider.value;
-        GameManager.instance.IsMainMenu = temp;
+        GameManager.instance.IsMainMenu = wasMainMenu;
         holder.SetActive(false);
     }
     public void onValueChange()

@@ -820,19 +820,19 @@ namespace DataBase
 				for (int i = hearts.activeStatus.Length - 1; i >= 0; i--) {
 					if (hearts.activeStatus [i]) {
 						hearts.activeStatus [i] = false;
-						DateTime z = DateTime.Now;
-						Debug.Log (z.ToShortTimeString ());
+						DateTime reloadTime = DateTime.Now;
+						Debug.Log (reloadTime.ToShortTimeString ());
 						if (info.heartsLevel == 3) {
-							z = z.AddHours (2);
+							reloadTime = reloadTime.AddHours (2);
 						} else if (info.heartsLevel == 5) {
-							z = z.AddMinutes (90);
+							reloadTime = reloadTime.AddMinutes (90);
 						} else if (info.heartsLevel == 10) {
-							z = z.AddHours (1);
+							reloadTime = reloadTime.AddHours (1);
 						} else if (info.heartsLevel == 15) {
-							z = z.AddMinutes (30);
+							reloadTime = reloadTime.AddMinutes (30);
 						} 
-						Debug.Log (z.ToShortTimeString ());
-						hearts.reloadTime [i] = z.ToBinary().ToString();
+						Debug.Log (reloadTime.ToShortTimeString ());
+						hearts.reloadTime [i] = reloadTime.ToBinary().ToString();
 						Save ();
 						return true;
 					}				
@@ -855,9 +855,9 @@ namespace DataBase
 		{
 			for (int i = 0; i < hearts.activeStatus.Length; i++) {
 				if (hearts.activeStatus [i] == false) {
-					DateTime a = DateTime.FromBinary (System.Convert.ToInt64 (hearts.reloadTime [i]));
-					DateTime b = DateTime.Now;
-					if (a < b) {
+					DateTime reloadTime = DateTime.FromBinary (System.Convert.ToInt64 (hearts.reloadTime [i]));
+					DateTime now = DateTime.Now;
+					if (reloadTime < now) {
 						hearts.activeStatus [i] = true;
 					}
 				}
