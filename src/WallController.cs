@@ -67,29 +67,29 @@ public class WallController : MonoBehaviour
 
     }
 
-    public void initWall(Material m, Material[] mL)
+    public void initWall(Material material, Material[] otherMaterials)
     {
         
         // Each material name must exist in the project's tag list, or assigning the tag throws.
-        gameObject.tag = m.name;
+        gameObject.tag = material.name;
         for (int i = 0; i < fragments.Length; i++)
         {
             // A fragment without a Renderer keeps its old material and tag.
             if (fragments[i].GetComponent<Renderer>() != null)
             {
-                fragments[i].GetComponent<Renderer>().material = m;
-                fragments[i].tag = m.name;
-                mainHolder.tag = (m.name);
+                fragments[i].GetComponent<Renderer>().material = material;
+                fragments[i].tag = material.name;
+                mainHolder.tag = material.name;
             }
         }
-        // The loop stops at the shorter of slices and mL, so extra slices keep their material and
-        // tag.
-        for (int i = 0; i < slices.Length && i < mL.Length; i++)
+        // The loop stops at the shorter of slices and otherMaterials, so extra slices keep their
+        // material and tag.
+        for (int i = 0; i < slices.Length && i < otherMaterials.Length; i++)
         {
             if (slices[i].GetComponent<Renderer>() != null)
             {
-                slices[i].GetComponent<Renderer>().material = mL[i];
-                slices[i].tag = mL[i].name;
+                slices[i].GetComponent<Renderer>().material = otherMaterials[i];
+                slices[i].tag = otherMaterials[i].name;
             }
         }
     }
